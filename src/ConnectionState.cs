@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace Connect2048.Src
+{
+    /// <summary>
+    /// The piece a connection starts from and the same-value pieces that merge into it;
+    /// Destinations may be empty.
+    /// </summary>
+    public class ConnectionState
+    {
+        public ConnectionState(PieceModel source, List<PieceModel> destitaions)
+        {
+            Source = source;
+            Destinations = destitaions;
+        }
+
+        public PieceModel Source { get; }
+        public List<PieceModel> Destinations { get; }
+    }
+}
