@@ -1,0 +1,12 @@
+using System.Collections;
+
+namespace Connect2048.Src
+{
+    /// <summary>
+    /// Animates one play; run as a coroutine.
+    /// </summary>
+    public interface IAnimator
+    {
+        IEnumerator Execute();
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Connect2048.Src
+{
+    /// <summary>
+    /// Hands out new objects to put on the board.
+    /// </summary>
+    public interface ISpanwer<T>
+    {
+        IEnumerable<T> Get(int amount);
+    }
+}
