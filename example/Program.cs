@@ -106,8 +106,8 @@ namespace Connect2048.Example
             scene.Level = level;
             Set(level, "piecePrefab", ball);
             Set(level, "spawnArea", tutorial ? new Rect(-2, -2, 4, 4) : new Rect(-3, -4, 6, 8));
-            Set(level, "initialSpawn", 20);
-            Set(level, "partialSpawn", 3);
+            Set(level, "initialSpawn", 10);
+            Set(level, "partialSpawn", 1);
             Set(level, "specialMergeAmount", 4);
             if (tutorial)
             {

@@ -77,7 +77,7 @@ namespace Connect2048.Tests
 
             Assert.False(OnScreen(scene.StartPanel));
             Assert.True(OnScreen(scene.InGamePanel));
-            Assert.Equal(20, Balls().Length);
+            Assert.Equal(10, Balls().Length);
         }
 
         [Fact]
@@ -94,7 +94,7 @@ namespace Connect2048.Tests
             Assert.False(balls[1].gameObject.activeSelf);
             Assert.Equal(0, balls[1].transform.position.x);
             Assert.Equal("0004", scene.Score.text);
-            Assert.Equal(2 + 3, Balls().Length);
+            Assert.Equal(2 + 1, Balls().Length);
             Assert.Equal(color, Object.FindObjectsOfType<ParticleSystem>().Single().main.startColor);
             Assert.Contains("[sound] pop", output.ToString());
         }
@@ -196,8 +196,8 @@ namespace Connect2048.Tests
             Assert.Equal(0, Camera.main.transform.position.y);
             Assert.False(OnScreen(scene.GameOverPanel));
             Assert.True(OnScreen(scene.InGamePanel));
-            Assert.Equal(20, Balls().Length);
-            Assert.Equal(20, output.ToString().Split("[sound] downBallsClip").Length - 1);
+            Assert.Equal(10, Balls().Length);
+            Assert.Equal(10, output.ToString().Split("[sound] downBallsClip").Length - 1);
             Assert.Equal("0000", scene.Score.text);
         }
 
@@ -247,7 +247,7 @@ namespace Connect2048.Tests
             // The fade ends after 1 s, before the new board is judged.
             Program.Run(0.55f);
 
-            Assert.Equal(1 + 3, Balls().Length);
+            Assert.Equal(1 + 1, Balls().Length);
             Assert.Equal(y, scene.Hand.transform.position.y);
             Assert.Equal(0, scene.Hand.color.a);
             Assert.Equal("", Messages());
@@ -271,7 +271,7 @@ namespace Connect2048.Tests
         {
             Start();
 
-            Assert.Equal(20, output.ToString().Split("[sound] downBallsClip").Length - 1);
+            Assert.Equal(10, output.ToString().Split("[sound] downBallsClip").Length - 1);
         }
 
         [Fact]
