@@ -162,13 +162,27 @@ namespace Connect2048.Example
         }
 
         /// <summary>
-        /// Runs the engine's frames, 60 a second.
+        /// Runs the engine's frames, 60 a second, printing each message and burst as it appears.
         /// </summary>
         public static void Run(float seconds)
         {
             for (var i = 0; i < seconds * 60; i++)
+            {
                 PlayerLoop.Step(1f / 60);
+                var now = Appearing();
+                foreach (var line in now.Except(shown))
+                    Console.WriteLine(line);
+                shown = now;
+            }
         }
+
+        private static List<string> shown = new List<string>();
+
+        private static List<string> Appearing() =>
+            Object.FindObjectsOfType<TMP_Text>().Where(t => t.transform.parent == null).Select(t => $"[message] {t.text.Replace("\n", " ")}")
+                .Concat(Object.FindObjectsOfType<ParticleSystem>().Where(p => p.isPlaying)
+                    .Select(p => $"[burst] at {(Vector2)p.transform.position} in {p.main.startColor}"))
+                .ToList();
 
         public static string Show(Scene scene)
         {
