@@ -133,10 +133,11 @@ namespace Connect2048.Example
         /// </summary>
         public static void Set(object target, string field, object value)
         {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             var type = target.GetType();
-            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+            while (type.GetField(field, any) == null)
                 type = type.BaseType;
-            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+            type.GetField(field, any).SetValue(target, value);
         }
 
         /// <summary>
@@ -162,7 +163,7 @@ namespace Connect2048.Example
         }
 
         /// <summary>
-        /// Runs the engine's frames, 60 a second, printing each message and burst as it appears.
+        /// Runs the engine's frames, 60 a second, printing each message, burst and button state as it appears.
         /// </summary>
         public static void Run(float seconds)
         {
@@ -176,12 +177,19 @@ namespace Connect2048.Example
             }
         }
 
+        /// <summary>
+        /// The texts on screen that belong to no ball: tutorial, "no connections" and combo texts.
+        /// </summary>
+        public static IEnumerable<TMP_Text> Messages() =>
+            Object.FindObjectsOfType<TMP_Text>().Where(t => t.transform.parent == null);
+
         private static List<string> shown = new List<string>();
 
         private static List<string> Appearing() =>
-            Object.FindObjectsOfType<TMP_Text>().Where(t => t.transform.parent == null).Select(t => $"[message] {t.text.Replace("\n", " ")}")
+            Messages().Select(t => $"[message] {t.text.Replace("\n", " ")}")
                 .Concat(Object.FindObjectsOfType<ParticleSystem>().Where(p => p.isPlaying)
                     .Select(p => $"[burst] at {(Vector2)p.transform.position} in {p.main.startColor}"))
+                .Concat(Object.FindObjectsOfType<Button>().Select(b => $"[button] {b.gameObject.name} {(b.interactable ? "enabled" : "locked")}"))
                 .ToList();
 
         public static string Show(Scene scene)
@@ -191,7 +199,7 @@ namespace Connect2048.Example
             for (var i = 0; i < scene.Shown.Count; i++)
                 lines.Add($"ball {i + 1}: {scene.Shown[i].GetComponentInChildren<TextMeshPro>().text} at {(Vector2)scene.Shown[i].transform.position}");
             lines.Add($"score: {scene.Score.text}");
-            foreach (var text in Object.FindObjectsOfType<TMP_Text>().Where(t => t.transform.parent == null))
+            foreach (var text in Messages())
                 lines.Add($"message: {text.text.Replace("\n", " ")} (alpha {text.color.a:0.0})");
             if (scene.Hand)
                 lines.Add($"hand at {(Vector2)scene.Hand.transform.position} (alpha {scene.Hand.color.a:0.0})");

@@ -38,8 +38,7 @@ namespace Connect2048.Tests
 
         private static string Value(PieceBehaviourScript ball) => ball.GetComponentInChildren<TextMeshPro>().text;
 
-        private static string Messages() =>
-            string.Join("|", Object.FindObjectsOfType<TMP_Text>().Where(t => t.transform.parent == null).Select(t => t.text));
+        private static string Messages() => string.Join("|", Program.Messages().Select(t => t.text));
 
         /// <summary>Lays the given balls on the board, hiding the others.</summary>
         private static PieceBehaviourScript[] Board(params (int value, float x, float y)[] balls)
