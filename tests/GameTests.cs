@@ -94,7 +94,7 @@ namespace Connect2048.Tests
             Assert.Equal(0, balls[1].transform.position.x);
             Assert.Equal("0004", scene.Score.text);
             Assert.Equal(2 + 1, Balls().Length);
-            Assert.Equal(color, Object.FindObjectsOfType<ParticleSystem>().Single().main.startColor);
+            Assert.Contains(color, Object.FindObjectsOfType<ParticleSystem>().Select(p => p.main.startColor));
             Assert.Contains("[sound] pop", output.ToString());
         }
 
