@@ -204,12 +204,17 @@ namespace Connect2048.Example
             if (scene.Hand)
                 lines.Add($"hand at {(Vector2)scene.Hand.transform.position} (alpha {scene.Hand.color.a:0.0})");
             foreach (var panel in new[] { scene.StartPanel, scene.InGamePanel, scene.GameOverPanel })
-                if (panel.activeSelf && Math.Abs(panel.transform.position.y) < 1)
+                if (OnScreen(panel))
                     lines.Add("on screen: " + panel.name);
-            if (Math.Abs(scene.GameOverPanel.transform.position.y) < 1)
+            if (OnScreen(scene.GameOverPanel))
                 lines.Add($"game over: score {scene.FinalScore.text}, best {scene.BestScore.text}, restart {(scene.Restart.interactable ? "enabled" : "locked")}");
             return string.Join("\n", lines) + "\n";
         }
+
+        /// <summary>
+        /// A panel is on screen when it is shown and has slid to the centre.
+        /// </summary>
+        public static bool OnScreen(GameObject panel) => panel.activeSelf && Math.Abs(panel.transform.position.y) < 1;
 
         private static T Add<T>(string name, GameObject parent = null) where T : Component, new()
         {

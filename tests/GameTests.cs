@@ -67,15 +67,13 @@ namespace Connect2048.Tests
             Program.Run(3);
         }
 
-        private static bool OnScreen(GameObject panel) => panel.activeSelf && Math.Abs(panel.transform.position.y) < 1;
-
         [Fact]
         public void StartingSlidesTheStartPanelOffAndLaysTheBalls()
         {
             Start();
 
-            Assert.False(OnScreen(scene.StartPanel));
-            Assert.True(OnScreen(scene.InGamePanel));
+            Assert.False(Program.OnScreen(scene.StartPanel));
+            Assert.True(Program.OnScreen(scene.InGamePanel));
             Assert.Equal(10, Balls().Length);
         }
 
@@ -141,7 +139,7 @@ namespace Connect2048.Tests
             Program.Run(2);
 
             Assert.Equal("There no possibles connections.", Messages());
-            Assert.True(OnScreen(scene.GameOverPanel));
+            Assert.True(Program.OnScreen(scene.GameOverPanel));
             Assert.Contains("[sound] gameOverClip", output.ToString());
         }
 
@@ -161,7 +159,7 @@ namespace Connect2048.Tests
             Assert.False(scene.Restart.interactable);
             Program.Command(scene, "restart");
             Program.Run(0.5f);
-            Assert.True(OnScreen(scene.GameOverPanel));
+            Assert.True(Program.OnScreen(scene.GameOverPanel));
             Assert.True(scene.Restart.interactable);
         }
 
@@ -193,8 +191,8 @@ namespace Connect2048.Tests
             Program.Run(3);
 
             Assert.Equal(0, Camera.main.transform.position.y);
-            Assert.False(OnScreen(scene.GameOverPanel));
-            Assert.True(OnScreen(scene.InGamePanel));
+            Assert.False(Program.OnScreen(scene.GameOverPanel));
+            Assert.True(Program.OnScreen(scene.InGamePanel));
             Assert.Equal(10, Balls().Length);
             Assert.Equal(10, output.ToString().Split("[sound] downBallsClip").Length - 1);
             Assert.Equal("0000", scene.Score.text);
@@ -210,7 +208,7 @@ namespace Connect2048.Tests
             Program.Run(3);
 
             Assert.Equal("2048", Value(balls[0]));
-            Assert.True(OnScreen(scene.GameOverPanel));
+            Assert.True(Program.OnScreen(scene.GameOverPanel));
             Assert.Contains("win=True", output.ToString());
             Assert.DoesNotContain("gameOverClip", output.ToString());
         }
