@@ -64,6 +64,11 @@ namespace Connect2048.Behaviours
             LevelManagerBehaviourScript.OnPlayStarted += OnPlayStartedHandler;
         }
 
+        private void OnDestroy()
+        {
+            LevelManagerBehaviourScript.OnPlayStarted -= OnPlayStartedHandler;
+        }
+
         private void OnPlayStartedHandler(ConnectionState obj)
         {
             SpawnParticle(obj.Source.Collider.transform.position, obj.Source.Color, obj.Source.Piece.Value > 32);
