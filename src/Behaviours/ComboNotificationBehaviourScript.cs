@@ -95,6 +95,7 @@ namespace Connect2048.Behaviours
         private void OnDestroy()
         {
             LevelManagerBehaviourScript.OnSpecialMerge -= OnSpecialMergeHandler;
+            LevelManagerBehaviourScript.OnEndGame -= OnEndGameHandler;
         }
 
         private void OnSpecialMergeHandler(SpecialMerge obj)
