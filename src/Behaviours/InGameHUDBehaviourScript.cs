@@ -126,6 +126,7 @@ namespace Connect2048.Behaviours
         {
             LevelManagerBehaviourScript.OnThereNoConnections -= OnThereNoConnections;
             TutorialLevelManagerBehaviourScript.OnTutorialStepPass -= OnTutorial;
+            TutorialLevelManagerBehaviourScript.OnTutorialEnds -= OnTutorialEnds;
             LevelManagerBehaviourScript.OnPlayEnded -= OnPlayEndedHandler;
             LevelManagerBehaviourScript.OnEndGame -= OnEndGameHandle;
         }
