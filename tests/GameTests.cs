@@ -80,6 +80,8 @@ namespace Connect2048.Tests
         [Fact]
         public void TappingMergesTheConnectedBallsIntoTheTappedOne()
         {
+            // A scene loaded before, as on a reload: its destroyed objects must hear no tap.
+            Program.Build(false);
             Start();
             var balls = Board((2, 0, 0), (2, 1.2f, 0), (8, -1.2f, 0));
             var color = balls[0].Model.Color;
@@ -128,6 +130,11 @@ namespace Connect2048.Tests
             Assert.Equal("8", Value(balls[0]));
             Assert.Equal("Super merge\n 4 balls", Messages());
             Assert.Contains("[sound] combo", output.ToString());
+
+            // On a reload the destroyed combo texts are left alone when the new scene's game ends.
+            Start();
+            EndGame(2);
+            Assert.True(Program.OnScreen(scene.GameOverPanel));
         }
 
         [Fact]
