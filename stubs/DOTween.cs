@@ -148,6 +148,12 @@ namespace DG.Tweening
             return tween;
         }
 
+        public static T SetTarget<T>(this T tween, object target) where T : Tween
+        {
+            tween.target = target;
+            return tween;
+        }
+
         public static T OnStart<T>(this T tween, TweenCallback action) where T : Tween
         {
             tween.onStart = action;

@@ -38,7 +38,7 @@ namespace Connect2048.Behaviours
 
             finalPosition = Camera.main.ScreenToWorldPoint(pixelLocation);
 
-            var sequence = DOTween.Sequence();
+            var sequence = DOTween.Sequence().SetTarget(textMesh);
 
             sequence.Append(
                 textMesh.transform.DOMove(finalPosition, 1f)
