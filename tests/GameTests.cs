@@ -80,7 +80,7 @@ namespace Connect2048.Tests
         [Fact]
         public void TappingMergesTheConnectedBallsIntoTheTappedOne()
         {
-            // A scene loaded before, as on a reload: its destroyed objects must hear no tap.
+            // A scene loaded before, as on a reload: its destroyed particle spawner must not answer the play.
             Program.Build(false);
             Start();
             var balls = Board((2, 0, 0), (2, 1.2f, 0), (8, -1.2f, 0));
