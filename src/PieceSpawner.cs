@@ -9,7 +9,7 @@ namespace Connect2048.Src
     /// Hands out balls of value 2 or 4, reusing hidden balls it made before instead of creating new
     /// ones.
     /// </summary>
-    public class PieceSpawner : ISpanwer<PieceBehaviourScript>
+    public class PieceSpawner : ISpawner<PieceBehaviourScript>
     {
         private PieceBehaviourScript prefab;
         private HashSet<PieceBehaviourScript> pool = new HashSet<PieceBehaviourScript>();

@@ -27,7 +27,7 @@ namespace Connect2048.Behaviours
 
         protected List<PieceBehaviourScript> pieces = new List<PieceBehaviourScript>();
 
-        private ISpanwer<PieceBehaviourScript> spawner;
+        private ISpawner<PieceBehaviourScript> spawner;
         private IStorage storage;
         private bool takingTaps;
         private int score;
@@ -90,9 +90,9 @@ namespace Connect2048.Behaviours
             StartCoroutine(Play(centerPiece, state));
         }
 
-        protected virtual void Spawn(ISpanwer<PieceBehaviourScript> spanwer, Vector2 position)
+        protected virtual void Spawn(ISpawner<PieceBehaviourScript> spawner, Vector2 position)
         {
-            pieces.AddRange(spanwer.Get(1).Select(f => { f.transform.position = position; return f; }));
+            pieces.AddRange(spawner.Get(1).Select(f => { f.transform.position = position; return f; }));
         }
 
         private void SpawnRandomly(int amount)

@@ -112,17 +112,17 @@ namespace Connect2048.Behaviours
                 base.OnPieceMouseUpHandler(centerPiece);
         }
 
-        protected override void Spawn(ISpanwer<PieceBehaviourScript> spanwer, UnityEngine.Vector2 position)
+        protected override void Spawn(ISpawner<PieceBehaviourScript> spawner, UnityEngine.Vector2 position)
         {
             // At step 2 each spawn is a single piece of value 4 at the given position instead of
             // the normal spawner output.
             if (currentTutorialStep == 2)
             {
-                pieces.AddRange(spanwer.Get(1).Select(f => { f.transform.position = position; f.SetPiece(new Piece(4, 2)); return f; }));
+                pieces.AddRange(spawner.Get(1).Select(f => { f.transform.position = position; f.SetPiece(new Piece(4, 2)); return f; }));
 
             }
             else
-                base.Spawn(spanwer, position);
+                base.Spawn(spawner, position);
         }
     }
 }

@@ -5,7 +5,7 @@ namespace Connect2048.Src
     /// <summary>
     /// Hands out new objects to put on the board.
     /// </summary>
-    public interface ISpanwer<T>
+    public interface ISpawner<T>
     {
         IEnumerable<T> Get(int amount);
     }
