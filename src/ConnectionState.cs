@@ -8,10 +8,10 @@ namespace Connect2048.Src
     /// </summary>
     public class ConnectionState
     {
-        public ConnectionState(PieceModel source, List<PieceModel> destitaions)
+        public ConnectionState(PieceModel source, List<PieceModel> destinations)
         {
             Source = source;
-            Destinations = destitaions;
+            Destinations = destinations;
         }
 
         public PieceModel Source { get; }

@@ -30,7 +30,7 @@ namespace Connect2048.Behaviours
         private int currentTutorialStep = 1;
 
         private int originalInitialAmount;
-        private int oringialPartialAmount;
+        private int originalPartialAmount;
 
 
         private void Awake()
@@ -57,7 +57,7 @@ namespace Connect2048.Behaviours
             // Inspector spawn amounts are saved before Initialize overwrites them, so they can be
             // restored after step 1 and at the end.
             originalInitialAmount = initialSpawn;
-            oringialPartialAmount = partialSpawn;
+            originalPartialAmount = partialSpawn;
 
             AnimateHand();
         }
@@ -102,7 +102,7 @@ namespace Connect2048.Behaviours
             
             else if(currentTutorialStep == tutorialSteps+1)
             {
-                partialSpawn = oringialPartialAmount;
+                partialSpawn = originalPartialAmount;
 
                 HideHand();
 
