@@ -50,10 +50,10 @@ namespace Connect2048.Behaviours
         private void WhenAwake()
         {
             LevelManagerBehaviourScript.OnEndGame += OnEndGameHandler;
-            CameraBehaviourScript.OnCameraGameOverReady += OnLevelStartedHandler;
+            CameraBehaviourScript.OnCameraGameOverReady += OnCameraGameOverReadyHandler;
         }
 
-        private void OnLevelStartedHandler()
+        private void OnCameraGameOverReadyHandler()
         {
             restartButton.interactable = true;
         }
@@ -61,7 +61,7 @@ namespace Connect2048.Behaviours
         private void WhenDestroy()
         {
             LevelManagerBehaviourScript.OnEndGame -= OnEndGameHandler;
-            CameraBehaviourScript.OnCameraGameOverReady -= OnLevelStartedHandler;
+            CameraBehaviourScript.OnCameraGameOverReady -= OnCameraGameOverReadyHandler;
         }
 
         private void OnEndGameHandler(GameResult result)

@@ -101,7 +101,7 @@ namespace Connect2048.Behaviours
         private void WhenAwake()
         {
             LevelManagerBehaviourScript.OnPlayEnded += OnPlayEndedHandler;
-            LevelManagerBehaviourScript.OnEndGame += OnEndGameHandle;
+            LevelManagerBehaviourScript.OnEndGame += OnEndGameHandler;
             TutorialLevelManagerBehaviourScript.OnTutorialStepPass += OnTutorial;
             TutorialLevelManagerBehaviourScript.OnTutorialEnds += OnTutorialEnds;
             LevelManagerBehaviourScript.OnThereNoConnections += OnThereNoConnections;
@@ -128,7 +128,7 @@ namespace Connect2048.Behaviours
             TutorialLevelManagerBehaviourScript.OnTutorialStepPass -= OnTutorial;
             TutorialLevelManagerBehaviourScript.OnTutorialEnds -= OnTutorialEnds;
             LevelManagerBehaviourScript.OnPlayEnded -= OnPlayEndedHandler;
-            LevelManagerBehaviourScript.OnEndGame -= OnEndGameHandle;
+            LevelManagerBehaviourScript.OnEndGame -= OnEndGameHandler;
         }
 
         private void OnTutorialEnds()
@@ -153,7 +153,7 @@ namespace Connect2048.Behaviours
             SetScoreText("0");
         }
 
-        private void OnEndGameHandle(GameResult result)
+        private void OnEndGameHandler(GameResult result)
         {
             ShowGameOverHUD();
         }

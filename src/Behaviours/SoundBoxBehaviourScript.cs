@@ -36,7 +36,7 @@ namespace Connect2048.Behaviours
         {
             // Static events outlive this object, so every subscription here must be removed in
             // WhenDestroy or destroyed instances stay referenced and keep playing.
-            LevelManagerBehaviourScript.OnPlayStarted += OnPieceCollidedHandler;
+            LevelManagerBehaviourScript.OnPlayStarted += OnPlayStartedHandler;
             LevelManagerBehaviourScript.OnEndGame += OnEndGameHandler;
             LevelManagerBehaviourScript.OnSpecialMerge += OnSpecialMerge;
             SpawnControllerBehaviourScript.OnPieceEntry += OnRefillHandler;
@@ -58,12 +58,12 @@ namespace Connect2048.Behaviours
         private void WhenDestroy()
         {
             SpawnControllerBehaviourScript.OnPieceEntry -= OnRefillHandler;
-            LevelManagerBehaviourScript.OnPlayStarted -= OnPieceCollidedHandler;
+            LevelManagerBehaviourScript.OnPlayStarted -= OnPlayStartedHandler;
             LevelManagerBehaviourScript.OnEndGame -= OnEndGameHandler;
             LevelManagerBehaviourScript.OnSpecialMerge -= OnSpecialMerge;
         }
 
-        private void OnPieceCollidedHandler(Src.ConnectionState state)
+        private void OnPlayStartedHandler(Src.ConnectionState state)
         {
             // Play restarts the assigned clip, so rapid plays cut off the previous pop instead of
             // stacking.
