@@ -82,7 +82,7 @@ namespace Connect2048.Behaviours
             LevelManagerBehaviourScript.OnEndGame += OnEndGameHandler;
         }
 
-        private void OnEndGameHandler(GameResult obj)
+        private void OnEndGameHandler(GameResult result)
         {
             // On game end every pooled text is hidden at once.
             foreach (var text in pool)
@@ -98,11 +98,11 @@ namespace Connect2048.Behaviours
             LevelManagerBehaviourScript.OnEndGame -= OnEndGameHandler;
         }
 
-        private void OnSpecialMergeHandler(SpecialMerge obj)
+        private void OnSpecialMergeHandler(SpecialMerge specialMerge)
         {
-            var text = $"{obj.Name} merge\n {obj.State.Destinations.Count} balls";
+            var text = $"{specialMerge.Name} merge\n {specialMerge.State.Destinations.Count} balls";
 
-            Animate(obj.State.Source.Collider.transform.position, text);
+            Animate(specialMerge.State.Source.Collider.transform.position, text);
         }
     }
 }

@@ -36,10 +36,10 @@ namespace Connect2048.Behaviours
         }
 
 
-        private void OnEndGameHandler(GameResult obj)
+        private void OnEndGameHandler(GameResult result)
         {
             // Sent for every game end, win or loss, with the final score as the event value.
-            facebook.SendEvent("Score", obj.Score, new System.Collections.Generic.Dictionary<string, object>() { { "score", obj.Score }, { "win", obj.Win } });
+            facebook.SendEvent("Score", result.Score, new System.Collections.Generic.Dictionary<string, object>() { { "score", result.Score }, { "win", result.Win } });
         }
 
         private void WhenDestroy()

@@ -46,9 +46,9 @@ namespace Connect2048.Behaviours
             particle.Play();
         }
 
-        private ParticleSystem CreateNewParticle(Vector3 obj, List<ParticleSystem> pool)
+        private ParticleSystem CreateNewParticle(Vector3 position, List<ParticleSystem> pool)
         {
-            var particle = Instantiate(particlePrefab, obj, Quaternion.identity);
+            var particle = Instantiate(particlePrefab, position, Quaternion.identity);
             var main = particle.main;
             // Looping is off so isPlaying becomes false after one burst and the instance can be
             // reused.
@@ -69,9 +69,9 @@ namespace Connect2048.Behaviours
             LevelManagerBehaviourScript.OnPlayStarted -= OnPlayStartedHandler;
         }
 
-        private void OnPlayStartedHandler(ConnectionState obj)
+        private void OnPlayStartedHandler(ConnectionState state)
         {
-            SpawnParticle(obj.Source.Collider.transform.position, obj.Source.Color, obj.Source.Piece.Value > 32);
+            SpawnParticle(state.Source.Collider.transform.position, state.Source.Color, state.Source.Piece.Value > 32);
         }
     }
 }

@@ -42,16 +42,16 @@ namespace Connect2048.Behaviours
             SpawnControllerBehaviourScript.OnPieceEntry += OnRefillHandler;
         }
 
-        private void OnSpecialMerge(SpecialMerge obj)
+        private void OnSpecialMerge(SpecialMerge specialMerge)
         {
             // PlayOneShot layers the clip without replacing the pop clip assigned to this source.
             audioSourcePop.PlayOneShot(combo);
         }
 
-        private void OnEndGameHandler(Src.GameResult obj)
+        private void OnEndGameHandler(Src.GameResult result)
         {
             // Only a loss plays the game-over sound; a win is silent here.
-            if (!obj.Win)
+            if (!result.Win)
                 audioSourcePop.PlayOneShot(gameOverClip);
         }
 
