@@ -21,19 +21,19 @@ namespace Connect2048.Src
         public IEnumerator Execute()
         {
             var running = true;
-            var g = connection.Source.Collider.gameObject;
+            var source = connection.Source.Collider.gameObject;
             var scaleForce = IsSuper() ? 2 : 1;
 
             // Completing earlier tweens first keeps a previous pulse or flash from leaving a wrong
             // scale or colour before the new one starts.
-            DOTween.Kill(g.transform, true);
+            DOTween.Kill(source.transform, true);
             DOTween.Kill(connection.Source.SpriteRenderer, true);
             DOTween.Kill(connection.Source.Text);
 
-            var tweenScale = g.transform.DOPunchScale(Vector3.one, 0.4f, 15).OnStart(() =>
+            var tweenScale = source.transform.DOPunchScale(Vector3.one, 0.4f, 15).OnStart(() =>
             {
                 connection.Source.SpriteRenderer.sortingOrder = 0;
-                g.transform.localScale = Vector2.one;
+                source.transform.localScale = Vector2.one;
                 // Static during the pulse keeps physics from moving the ball while it scales; it
                 // returns to Dynamic when the pulse ends.
                 connection.Source.Rigidbody2D.bodyType = RigidbodyType2D.Static;
@@ -41,7 +41,7 @@ namespace Connect2048.Src
 
             tweenScale.onComplete = () =>
             {
-                g.transform.localScale = Vector2.one;
+                source.transform.localScale = Vector2.one;
                 connection.Source.Rigidbody2D.bodyType = RigidbodyType2D.Dynamic;
             };
 
