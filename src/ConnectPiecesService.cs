@@ -21,7 +21,7 @@ namespace Connect2048.Src
 
         public ConnectionState Execute()
         {
-            var select = pieces.Where(p => p.Piece == pieceSelected.Piece
+            var destinations = pieces.Where(p => p.Piece == pieceSelected.Piece
                                            && p.Collider.gameObject.activeSelf
                                            && p.Collider.Distance(pieceSelected.Collider).distance < 3)
                 .Where(p =>
@@ -53,9 +53,7 @@ namespace Connect2048.Src
                     return false;
                 }).ToList();
 
-            var state = new ConnectionState(pieceSelected, select);
-
-            return state;
+            return new ConnectionState(pieceSelected, destinations);
         }
     }
 }

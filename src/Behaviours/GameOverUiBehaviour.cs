@@ -67,8 +67,7 @@ namespace Connect2048.Behaviours
         private void OnEndGameHandler(GameResult result)
         {
             Reset();
-            var score = result.Score;
-            SetScoreText(score.ToString());
+            SetScoreText(result.Score.ToString());
             SetBestScoreText(result.Highscore.ToString());
         }
     }
