@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 namespace Connect2048.Tests
 {
     /// <summary>
-    /// The jobs of design.md through the example's scene, and the rules they rest on.
+    /// What the game does, played through the example's scene, and the rules it rests on.
     /// </summary>
     public class GameTests
     {
