@@ -22,8 +22,8 @@ namespace Connect2048.Src
         public ConnectionState Execute()
         {
             var destinations = pieces.Where(p => p.Piece == pieceSelected.Piece
-                                           && p.Collider.gameObject.activeSelf
-                                           && p.Collider.Distance(pieceSelected.Collider).distance < 3)
+                                                 && p.Collider.gameObject.activeSelf
+                                                 && p.Collider.Distance(pieceSelected.Collider).distance < 3)
                 .Where(p =>
                 {
                     // The candidate is moved to Ignore Raycast so the linecast does not hit it
