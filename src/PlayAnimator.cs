@@ -21,19 +21,19 @@ namespace Connect2048.Src
         public IEnumerator Execute()
         {
             var running = true;
-            var source = connection.Source.Collider.gameObject;
+            var sourceObject = connection.Source.Collider.gameObject;
             var scaleForce = IsSuper() ? 2 : 1;
 
             // Completing earlier tweens first keeps a previous pulse or flash from leaving a wrong
             // scale or colour before the new one starts.
-            DOTween.Kill(source.transform, true);
+            DOTween.Kill(sourceObject.transform, true);
             DOTween.Kill(connection.Source.SpriteRenderer, true);
             DOTween.Kill(connection.Source.Text);
 
-            var tweenScale = source.transform.DOPunchScale(Vector3.one, 0.4f, 15).OnStart(() =>
+            var tweenScale = sourceObject.transform.DOPunchScale(Vector3.one, 0.4f, 15).OnStart(() =>
             {
                 connection.Source.SpriteRenderer.sortingOrder = 0;
-                source.transform.localScale = Vector2.one;
+                sourceObject.transform.localScale = Vector2.one;
                 // Static during the pulse keeps physics from moving the ball while it scales; it
                 // returns to Dynamic when the pulse ends.
                 connection.Source.Rigidbody2D.bodyType = RigidbodyType2D.Static;
@@ -41,7 +41,7 @@ namespace Connect2048.Src
 
             tweenScale.onComplete = () =>
             {
-                source.transform.localScale = Vector2.one;
+                sourceObject.transform.localScale = Vector2.one;
                 connection.Source.Rigidbody2D.bodyType = RigidbodyType2D.Dynamic;
             };
 
